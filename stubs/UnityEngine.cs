@@ -254,13 +254,10 @@ namespace UnityEngine
                 var asset = new GameObject(parts[0], false);
                 Component last = asset.AddComponent<RectTransform>();
                 levels.RemoveRange(depth, levels.Count - depth);
+                asset.transform.parent = levels.ElementAtOrDefault(depth - 1);
                 if (depth == 0)
                 {
                     bundle.assets.Add(asset);
-                }
-                else
-                {
-                    asset.transform.parent = levels[depth - 1];
                 }
                 levels.Add(asset.transform);
                 foreach (var word in parts.Skip(1).SelectMany(p => p.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)))
@@ -328,10 +325,7 @@ namespace UnityEngine.SceneManagement
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        public static void LoadScene(string sceneName)
-        {
-            sceneLoaded?.Invoke(new Scene { name = sceneName }, LoadSceneMode.Single);
-        }
+        public static void LoadScene(string sceneName) => sceneLoaded?.Invoke(new Scene { name = sceneName }, LoadSceneMode.Single);
 
         internal static void Reset() => sceneLoaded = null;
     }
@@ -354,25 +348,13 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) => listeners.Add(call);
 
-        public void Invoke()
-        {
-            foreach (UnityAction call in listeners)
-            {
-                call();
-            }
-        }
+        public void Invoke() => listeners.ForEach(call => ((UnityAction)call)());
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
 
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in listeners)
-            {
-                call(arg0);
-            }
-        }
+        public void Invoke(T0 arg0) => listeners.ForEach(call => ((UnityAction<T0>)call)(arg0));
     }
 }
