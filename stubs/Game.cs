@@ -61,7 +61,7 @@ namespace Assets._ReusableScripts.CuchiCuchi.Ropa
             return puestas.Remove(removed);
         }
 
-        // Loading takes a frame.
+        // Loading yields once before the piece is worn.
         public IEnumerator AddPiezaAsync<TBase, T>(int id, IReadOnlyList<SlotDeMaterialDeRopa> slots, Action<TBase> onAdded)
             where TBase : PiezaDeRopaBase
             where T : TBase, new()
