@@ -94,8 +94,8 @@ namespace Clothes_Editor
                 {
                     // Both loaders must be found on the tagged character before any clothing
                     // change is attempted.
-                    var cloth = (ConjuntoDeRopaLoader)character.GetComponentInChildren(typeof(ConjuntoDeRopaLoader));
-                    var pieces = (PiezasDeRopaLoader)character.GetComponentInChildren(typeof(PiezasDeRopaLoader));
+                    var cloth = character.GetComponentInChildren<ConjuntoDeRopaLoader>();
+                    var pieces = character.GetComponentInChildren<PiezasDeRopaLoader>();
                     if (cloth != null && pieces != null)
                     {
                         var random = new GeneradorDeConjuntosDeRopaAleatoriosFemeninos();
@@ -209,8 +209,8 @@ namespace Clothes_Editor
             var character = GameObject.FindGameObjectWithTag("MainFemaleCharacter");
             if (character != null)
             {
-                var cloth = (ConjuntoDeRopaLoader)character.GetComponentInChildren(typeof(ConjuntoDeRopaLoader));
-                var pieces = (PiezasDeRopaLoader)character.GetComponentInChildren(typeof(PiezasDeRopaLoader));
+                var cloth = character.GetComponentInChildren<ConjuntoDeRopaLoader>();
+                var pieces = character.GetComponentInChildren<PiezasDeRopaLoader>();
                 if (cloth != null && pieces != null)
                 {
                     var pols = new GeneradorDeConjuntosDeRopaAleatoriosFemeninos();

@@ -110,7 +110,7 @@ namespace UnityEngine
         // Depth first: own components, then each child's tree.
         IEnumerable<Component> Tree() => components.Concat(transform.children.SelectMany(c => c.gameObject.Tree()));
 
-        public Component GetComponentInChildren(Type type) => Tree().FirstOrDefault(type.IsInstanceOfType);
+        public T GetComponentInChildren<T>() => Tree().OfType<T>().FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>() => Tree().OfType<T>().ToArray();
 
@@ -145,7 +145,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        public T GetComponentInChildren<T>() => gameObject.GetComponentsInChildren<T>().FirstOrDefault();
+        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
 
         // A copy keeps the component's values; its events start with no listeners.
         internal Component CopyTo(GameObject owner)
