@@ -104,9 +104,8 @@ namespace Clothes_Editor
                         // "prefix-id".
                         if (btn.name == "Color Apply")
                         {
-                            var color = new Color(0, 0, 0, 1);
                             // The tint comes from the preview Image that the colour sliders edit.
-                            color = btn.gameObject.transform.parent.GetComponent<Image>().color;
+                            var color = btn.gameObject.transform.parent.GetComponent<Image>().color;
                             var tgroup = btn.gameObject.transform.root.GetComponentInChildren<ToggleGroup>();
                             if (tgroup.AnyTogglesOn())
                             {
@@ -135,17 +134,15 @@ namespace Clothes_Editor
                                      }
                                };
 
-                                IReadOnlyList<SlotDeMaterialDeRopa> slotDeMaterialDeRopas = gana;
                                 // A worn piece is removed first so it can be re-added with the new
                                 // material and colour.
                                 if (pieces.Usando(id, true))
                                 {
                                     pieces.RemovePieza(id, true, out _);
                                 }
-                                Action<PiezaDeRopaBase> temp1 = (r) => { };
                                 // Adding runs as a coroutine on the loader, so the piece appears
                                 // over later frames rather than on return.
-                                pieces.StartCoroutine(pieces.AddPiezaAsync<PiezaDeRopaBase, PiezaDeRopa>(id, slotDeMaterialDeRopas, temp1));
+                                pieces.StartCoroutine(pieces.AddPiezaAsync<PiezaDeRopaBase, PiezaDeRopa>(id, gana, r => { }));
                             }
                             else
                             {
@@ -176,16 +173,14 @@ namespace Clothes_Editor
                                          materialSlot = 0,
                                          nextCopiaData = new CopiaDeMaterialData()
                                          {
-                                             color = UnityEngine.Color.white,
+                                             color = Color.white,
                                              renderQueueAdicion = 0
 
                                          }
                                      }
                                };
 
-                                IReadOnlyList<SlotDeMaterialDeRopa> slotDeMaterialDeRopas = gana;
-                                Action<PiezaDeRopaBase> temp1 = (r) => { };
-                                pieces.StartCoroutine(pieces.AddPiezaAsync<PiezaDeRopaBase, PiezaDeRopa>(id, slotDeMaterialDeRopas, temp1));
+                                pieces.StartCoroutine(pieces.AddPiezaAsync<PiezaDeRopaBase, PiezaDeRopa>(id, gana, r => { }));
                             }
                         }
                     }
