@@ -98,7 +98,7 @@ namespace Clothes_Editor
                     var pieces = character.GetComponentInChildren<PiezasDeRopaLoader>();
                     if (cloth != null && pieces != null)
                     {
-                        var random = new GeneradorDeConjuntosDeRopaAleatoriosFemeninos();
+                        var generator = new GeneradorDeConjuntosDeRopaAleatoriosFemeninos();
 
                         // Any button not named "Color Apply" is treated as a piece button named
                         // "prefix-id".
@@ -111,15 +111,15 @@ namespace Clothes_Editor
                             {
                                 // Only the first active toggle is used; its parent is named
                                 // "prefix-id", so "Piece-12" gives id 12.
-                                var tog = tgroup.ActiveToggles().GetEnumerator(); tog.MoveNext();
-                                var temp = tog.Current;
-                                var id = Convert.ToInt32(temp.gameObject.transform.parent.name.Split('-')[1]);
+                                var activeToggles = tgroup.ActiveToggles().GetEnumerator(); activeToggles.MoveNext();
+                                var activeToggle = activeToggles.Current;
+                                var id = Convert.ToInt32(activeToggle.gameObject.transform.parent.name.Split('-')[1]);
                                 var materiales = new List<MaterialParaRopaData>();
-                                random.LoadMaterialesParaPrenda(id, materiales);
+                                generator.LoadMaterialesParaPrenda(id, materiales);
                                 // The slider value is rounded to an index into the material list;
                                 // its range is set when a toggle changes.
                                 var slider = btn.gameObject.transform.parent.Find("Material Slider").GetComponent<Slider>();
-                                var gana = new List<SlotDeMaterialDeRopa>()
+                                var slots = new List<SlotDeMaterialDeRopa>()
                                {
                                      new SlotDeMaterialDeRopa(materiales[Convert.ToInt32(slider.value)].id)
                                      {
@@ -142,7 +142,7 @@ namespace Clothes_Editor
                                 }
                                 // Adding runs as a coroutine on the loader, so the piece appears
                                 // over later frames rather than on return.
-                                pieces.StartCoroutine(pieces.AddPiezaAsync<PiezaDeRopaBase, PiezaDeRopa>(id, gana, r => { }));
+                                pieces.StartCoroutine(pieces.AddPiezaAsync<PiezaDeRopaBase, PiezaDeRopa>(id, slots, r => { }));
                             }
                             else
                             {
@@ -161,13 +161,13 @@ namespace Clothes_Editor
                             }
                             else
                             {
-                                // An empty material list makes ms[0] throw, which the catch below
+                                // An empty material list makes materiales[0] throw, which the catch below
                                 // logs and rethrows.
-                                var ms = new List<MaterialParaRopaData>();
-                                random.LoadMaterialesParaPrenda(id, ms);
-                                var gana = new List<SlotDeMaterialDeRopa>()
+                                var materiales = new List<MaterialParaRopaData>();
+                                generator.LoadMaterialesParaPrenda(id, materiales);
+                                var slots = new List<SlotDeMaterialDeRopa>()
                                {
-                                     new SlotDeMaterialDeRopa(ms[0].id)
+                                     new SlotDeMaterialDeRopa(materiales[0].id)
                                      {
                                          añadirUnaCopia = true,
                                          materialSlot = 0,
@@ -180,7 +180,7 @@ namespace Clothes_Editor
                                      }
                                };
 
-                                pieces.StartCoroutine(pieces.AddPiezaAsync<PiezaDeRopaBase, PiezaDeRopa>(id, gana, r => { }));
+                                pieces.StartCoroutine(pieces.AddPiezaAsync<PiezaDeRopaBase, PiezaDeRopa>(id, slots, r => { }));
                             }
                         }
                     }
@@ -208,12 +208,12 @@ namespace Clothes_Editor
                 var pieces = character.GetComponentInChildren<PiezasDeRopaLoader>();
                 if (cloth != null && pieces != null)
                 {
-                    var pols = new GeneradorDeConjuntosDeRopaAleatoriosFemeninos();
+                    var generator = new GeneradorDeConjuntosDeRopaAleatoriosFemeninos();
                     // Selecting a piece resets the material slider to its range, e.g. 4 materials
                     // gives values 0 to 3.
                     var id = Convert.ToInt32(toggle.gameObject.transform.parent.name.Split('-')[1]);
                     var material = new List<MaterialParaRopaData>();
-                    pols.LoadMaterialesParaPrenda(id, material);
+                    generator.LoadMaterialesParaPrenda(id, material);
                     // The slider is reached by a fixed child path from the UI root, so reordering
                     // the prefab breaks this lookup.
                     var slider = toggle.transform.root.GetChild(0).GetChild(0).GetChild(1).Find("Material Slider").GetComponent<Slider>();
